@@ -1,0 +1,108 @@
+using System;
+
+using System.IO;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+
+namespace BatchImageConverter
+{
+    /// <summary>
+    /// Converts one image per call. Each overload shows its own error dialog for any failure and
+    /// reports success only through the returned flag.
+    /// </summary>
+    class Convert
+    {
+        public Convert() { }
+
+        public Boolean CreateImage(String fileName, String format)
+        {
+            String fileNameNew = Path.GetFileNameWithoutExtension(fileName);
+            String location = Path.GetDirectoryName(fileName);
+
+            // Any format string not matched below, including differently cased ones such as "PNG",
+            // keeps BMP encoding while still being used as the extension.
+            ImageFormat frm = ImageFormat.Bmp;
+
+            switch (format)
+            {
+                case "png": frm = ImageFormat.Png; break;
+                case "bmp": frm = ImageFormat.Bmp; break;
+                case "emf": frm = ImageFormat.Emf; break;
+                case "exif": frm = ImageFormat.Exif; break;
+                case "gif": frm = ImageFormat.Gif; break;
+                case "ico": frm = ImageFormat.Icon; break;
+                case "jpg": frm = ImageFormat.Jpeg; break;
+                case "tiff": frm = ImageFormat.Tiff; break;
+                case "wmf": frm = ImageFormat.Wmf; break;
+            }
+
+            // The extension is the format string as given, so "photo.jpeg" with "jpg" becomes
+            // "photo.jpg".
+            fileNameNew += "." + format;
+
+            try
+            {
+                String filePath = fileName;
+                // Disposing releases the lock FromFile keeps on the source file.
+                using (Image i = Image.FromFile(filePath))
+                {
+                    i.Save(location + "\\" + fileNameNew, frm);
+                }
+
+            }
+            catch (Exception x)
+            {
+                MessageBox.Show(x.Message, "Error saving file " + Path.GetFileNameWithoutExtension(fileName), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The output goes into location under the source's base name, so "C:\out" and "a.bmp" with
+        /// "png" give "C:\out\a.png".
+        /// </summary>
+        public Boolean CreateImage(String fileName, String location, String format)
+        {
+            String fileNameNew = Path.GetFileNameWithoutExtension(fileName);
+
+            ImageFormat frm = ImageFormat.Bmp;
+
+            switch (format)
+            {
+                case "png": frm = ImageFormat.Png; break;
+                case "bmp": frm = ImageFormat.Bmp; break;
+                case "emf": frm = ImageFormat.Emf; break;
+                case "exif": frm = ImageFormat.Exif; break;
+                case "gif": frm = ImageFormat.Gif; break;
+                case "ico": frm = ImageFormat.Icon; break;
+                case "jpg": frm = ImageFormat.Jpeg; break;
+                case "tiff": frm = ImageFormat.Tiff; break;
+                case "wmf": frm = ImageFormat.Wmf; break;
+            }
+
+            fileNameNew += "." + format;
+
+            try
+            {
+                String filePath = fileName;
+                using (Image i = Image.FromFile(filePath))
+                {
+                    i.Save(location + "\\" + fileNameNew, frm);
+                }
+
+            }
+            catch (Exception x)
+            {
+                MessageBox.Show(x.Message, "Error saving file " + Path.GetFileNameWithoutExtension(fileName), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+
+                return false;
+            }
+
+            return true;
+        }
+    }
+}
