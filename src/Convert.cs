@@ -47,7 +47,7 @@ namespace BatchImageConverter
                 // Disposing releases the lock FromFile keeps on the source file.
                 using (Image i = Image.FromFile(filePath))
                 {
-                    i.Save(location + "\\" + fileNameNew, frm);
+                    i.Save(Path.Combine(location, fileNameNew), frm);
                 }
 
             }
@@ -91,7 +91,7 @@ namespace BatchImageConverter
                 String filePath = fileName;
                 using (Image i = Image.FromFile(filePath))
                 {
-                    i.Save(location + "\\" + fileNameNew, frm);
+                    i.Save(Path.Combine(location, fileNameNew), frm);
                 }
 
             }
