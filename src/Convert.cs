@@ -47,7 +47,7 @@ namespace BatchImageConverter
                 // Disposing releases the lock FromFile keeps on the source file.
                 using (Image i = Image.FromFile(filePath))
                 {
-                    i.Save(Path.Combine(location, fileNameNew), frm);
+                    SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
 
             }
@@ -91,7 +91,7 @@ namespace BatchImageConverter
                 String filePath = fileName;
                 using (Image i = Image.FromFile(filePath))
                 {
-                    i.Save(Path.Combine(location, fileNameNew), frm);
+                    SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
 
             }
@@ -103,6 +103,25 @@ namespace BatchImageConverter
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// There is no icon encoder, so an icon is written through Icon; other formats are saved as they are.
+        /// </summary>
+        private void SaveImage(Image i, String path, ImageFormat frm)
+        {
+            if (!frm.Equals(ImageFormat.Icon))
+            {
+                i.Save(path, frm);
+                return;
+            }
+
+            using (Bitmap b = new Bitmap(i))
+            using (Icon icon = Icon.FromHandle(b.GetHicon()))
+            using (FileStream s = File.Create(path))
+            {
+                icon.Save(s);
+            }
         }
     }
 }

@@ -89,7 +89,9 @@ namespace BatchImageConverter.Tests
 
             Assert.Equal(0, Program.Main(new String[] { "gif", source }));
             Assert.Equal(0, Program.Main(new String[] { "raw", source }));
+            Assert.Equal(0, Program.Main(new String[] { "ico", source }));
             Assert.Equal(ImageFormat.Gif, FormatOf(Path.Combine(folder, "a.gif")));
+            Assert.Equal(ImageFormat.Icon, FormatOf(Path.Combine(folder, "a.ico")));
             Assert.Equal(ImageFormat.Bmp, FormatOf(Path.Combine(folder, "a.raw")));
         }
     }
