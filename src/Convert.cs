@@ -44,8 +44,8 @@ namespace BatchImageConverter
             try
             {
                 String filePath = fileName;
-                // Disposing releases the lock FromFile keeps on the source file.
-                using (Image i = Image.FromFile(filePath))
+                // Reading the file into memory keeps no lock on it, so the output may replace it.
+                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(filePath))))
                 {
                     SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
@@ -89,7 +89,7 @@ namespace BatchImageConverter
             try
             {
                 String filePath = fileName;
-                using (Image i = Image.FromFile(filePath))
+                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(filePath))))
                 {
                     SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
