@@ -43,9 +43,8 @@ namespace BatchImageConverter
 
             try
             {
-                String filePath = fileName;
                 // Reading the file into memory keeps no lock on it, so the output may replace it.
-                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(filePath))))
+                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(fileName))))
                 {
                     SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
@@ -88,8 +87,7 @@ namespace BatchImageConverter
 
             try
             {
-                String filePath = fileName;
-                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(filePath))))
+                using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(fileName))))
                 {
                     SaveImage(i, Path.Combine(location, fileNameNew), frm);
                 }
